@@ -93,7 +93,7 @@ namespace ControlServiceConsole
 		/// <summary>
 		/// This device information struct will hold information about the device.
 		/// </summary>
-		DeviceInformation mDeviceInformation = new DeviceInformation();
+		DeviceInformation mDeviceInformation = null;
 
 		/// <summary>
 		/// Interval in which (a new) list of running processes is to be queried from the device.
@@ -110,13 +110,18 @@ namespace ControlServiceConsole
 		/// </summary>
 		public AppProcessTracker()
 		{
-			// Setup timer
-			mTimer = new Timer(OnTimer, null, new TimeSpan(0, 0, 0), intervalTime);
 			// GetEntryAssembly returns null when the entry point is unmanaged, which would throw
 			// here.
 			consoleVersion = Assembly.GetEntryAssembly().GetName().Version;
 			startOfConnectBan = DateTime.Now;
 			startOfConnectBanInUpdApps = DateTime.Now;
+			// Setup timer
+			lock (this)
+			{
+				// Set up last: the first tick waits for this lock, so it finds mTimer and the
+				// fields above set.
+				mTimer = new Timer(OnTimer, null, new TimeSpan(0, 0, 0), intervalTime);
+			}
 		}
 
 		/// <summary>

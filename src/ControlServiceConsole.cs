@@ -222,7 +222,7 @@ namespace ControlServiceConsole {
 
         private void appListView_MouseClick(object sender, MouseEventArgs e) {
             if (e.Button == System.Windows.Forms.MouseButtons.Right)
-                appListViewContextMenu.Show (appListView.Location + (Size)e.Location);
+                appListViewContextMenu.Show (appListView, e.Location);
         }
 
         private void startMenuEntry_Click(object sender, EventArgs e) {
