@@ -171,10 +171,8 @@ namespace ControlServiceConsole
 				if (res.Succeeded == false)
 				{
 					var diff = DateTime.Now.Subtract(startOfConnectBan);
-					// TimeSpan.Seconds is only the seconds component (0-59), not the total, so an
-					// elapsed 70 s reads as 10 and 65 s reads as 5. The busy result is tolerated
-					// only while that component is below 10.
-					if ((diff.Seconds < 10) && (res.HRESULT == ErrOutOfResources))
+					// The busy result is tolerated only within ten seconds of the ban's start.
+					if ((diff.TotalSeconds < 10) && (res.HRESULT == ErrOutOfResources))
 					{
 						// A busy server keeps the half-built client and skips the version, OS,
 						// real-time and host queries, so mDeviceInformation keeps only whatever
@@ -316,7 +314,7 @@ namespace ControlServiceConsole
 						// A busy connect is kept for roughly ten seconds of successful list
 						// queries; then Cleanup drops the client so the next tick reconnects and
 						// retries the full hardware query.
-						if ((diff.Seconds > 9))
+						if ((diff.TotalSeconds > 9))
 						{
 							startOfConnectBanInUpdApps = DateTime.Now;
 							Cleanup();
@@ -327,7 +325,7 @@ namespace ControlServiceConsole
 				}
 				// 9 Sekunden wegen IControlServiceClient_GetHardwareInformation
 				// "Please try again as the server is busy. No settings were changed during this command."
-				else if ((DateTime.Now.Subtract(startOfConnectBanInUpdApps).Seconds > 9) || (res.HRESULT != ErrOutOfResources))
+				else if ((DateTime.Now.Subtract(startOfConnectBanInUpdApps).TotalSeconds > 9) || (res.HRESULT != ErrOutOfResources))
 				{
 					startOfConnectBanInUpdApps = DateTime.Now;
 					Cleanup();

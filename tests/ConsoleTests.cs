@@ -80,6 +80,25 @@ namespace ControlServiceConsole.Tests
 			}
 		}
 
+		/// <summary>
+		/// A busy hardware reply is borne within ten seconds of the ban's start: the applications are
+		/// listed without the device's details. Later, in Connect or in UpdateApps, the tracker cleans up
+		/// and connects again, and the next hardware reply gives the details.
+		/// </summary>
+		[Theory]
+		[InlineData("startOfConnectBan", 0, "Not connected to service")]
+		[InlineData("startOfConnectBan", 61, "ControlBox")]
+		[InlineData("startOfConnectBanInUpdApps", 61, "ControlBox")]
+		public void BearsBusyRepliesForTenSeconds(string ban, int secondsAgo, string label)
+		{
+			using (Window window = new Window())
+			{
+				window.SetTracker(ban, DateTime.Now.AddSeconds(-secondsAgo));
+				using (Devices.Start("BusyHardwareQueries=1"))
+					window.Until(() => window.Rows.Length == 3 && window.DeviceLabel == label, 4);
+			}
+		}
+
 		[Fact]
 		public void ListsOneRowPerExecutableWithItsProcesses()
 		{
