@@ -25,7 +25,7 @@ namespace ControlServiceConsole {
 
             Fn_xlPopupHwConfig candidate = System.Runtime.InteropServices.Marshal.GetDelegateForFunctionPointer(
                   GetProcAddress(hModule, fName), typeof(Fn_xlPopupHwConfig)) as Fn_xlPopupHwConfig;
-            int hres = candidate(IntPtr.Zero, wait);
+            int hres = candidate(s, wait);
            
             if (hModule != IntPtr.Zero)
             {

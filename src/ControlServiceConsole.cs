@@ -245,7 +245,8 @@ namespace ControlServiceConsole {
                     throw new Exception ("Starting application " + application.ApplicationId + 
                         " failed\n" + hres.HRESULT.ToString ("X") + " " + new Win32Exception ((int)hres.HRESULT).Message);
 
-            } catch (Exception) {
+            } catch (Exception ex) {
+                MessageBox.Show (ex.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 

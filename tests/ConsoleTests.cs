@@ -184,6 +184,27 @@ namespace ControlServiceConsole.Tests
 				Click(window, "startMenuEntry");
 				Assert.True(IsActive(uploader));
 				Assert.Equal(new[] { "uploader" }, ((IVtpApplication)uploader.Tag).RemoteProcessInformationList.Where(p => p.IsRunning).Select(p => p.Executable.Alias));
+
+				// The application leaves the device before the list is refreshed: the failure is shown.
+				IVtpApplication application = (IVtpApplication)uploader.Tag;
+				application.StopAll();
+				application.Deactivate();
+				application.StartRemoteUninstall((progress, status) => status);
+				string shown = null;
+				System.Windows.Forms.Timer close = new System.Windows.Forms.Timer { Interval = 100 };
+				close.Tick += (sender, e) =>
+				{
+					Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != window.Form);
+					if (box != null)
+					{
+						shown = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+						box.Close();
+					}
+				};
+				close.Start();
+				Click(window, "startMenuEntry");
+				close.Dispose();
+				Assert.StartsWith("Activating application logger failed\n80004005", shown);
 			}
 		}
 
