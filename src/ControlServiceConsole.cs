@@ -23,6 +23,9 @@ namespace ControlServiceConsole {
 
         public ControlServiceConsole() {
             InitializeComponent();
+            // The tracker's first tick comes at once on a pool thread; with the handle made first,
+            // its events are queued to this thread rather than run there while Show builds the window.
+            CreateHandle();
             mTracker = new AppProcessTracker();
             mTracker.GotDeviceType += OnDeviceTypeChanged;
             mTracker.AppListChanged += OnAppListChanged;
