@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 
 using Vector.VTP.Control;
@@ -56,8 +55,6 @@ namespace ControlServiceConsole {
         }
 
         private void OnDeviceTypeChanged(object sender, AppProcessTracker.DeviceInformation deviceInfo) {
-            MethodBase mb = MethodInfo.GetCurrentMethod ();
-
             // With an unknown hardware type the host name is shown instead, and reboot stays
             // disabled.
             if (deviceInfo.hwType == VHardwareType.UnknownHardwareType) {
@@ -78,7 +75,6 @@ namespace ControlServiceConsole {
         }
 
         private void OnAppListChanged(object sender, VtpApplicationList appList) {
-            MethodBase mb = MethodInfo.GetCurrentMethod ();
             try {
                 // remove old items
                 List<ListViewItem> oldAppList = new List<ListViewItem> ();
