@@ -120,7 +120,7 @@ namespace ControlServiceConsole
 			{
 				// Set up last: the first tick waits for this lock, so it finds mTimer and the
 				// fields above set.
-				mTimer = new Timer(OnTimer, null, new TimeSpan(0, 0, 0), intervalTime);
+				mTimer = new Timer(OnTimer, null, TimeSpan.Zero, intervalTime);
 			}
 		}
 
