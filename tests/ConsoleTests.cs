@@ -197,7 +197,7 @@ namespace ControlServiceConsole.Tests
 					Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != window.Form);
 					if (box != null)
 					{
-						shown = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+						shown = (string)box.GetType().GetField("msgbox_text", Window.Private).GetValue(box);
 						box.Close();
 					}
 				};

@@ -36,7 +36,7 @@ namespace ControlServiceConsole.Tests
 	/// </summary>
 	class Window : IDisposable
 	{
-		const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+		public const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
 
 		public readonly ControlServiceConsole Form = new ControlServiceConsole();
 
